@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 static class LS {
   static string path;
+  static string name;
   static void Info(string message) {
     Console.WriteLine(message);
   }
@@ -49,6 +50,7 @@ static class LS {
       prefix = $"{prefix}{name}/";
     }
     LS.path = path;
+    LS.name = name;
     Console.Title = Next(Next(prefix, Path.GetFileName(path)," > "), Path.GetDirectoryName(path)," > ");
     Clipboard.SetText(prefix);
     if (!HttpListener.IsSupported || !Directory.Exists(path)) {
@@ -69,7 +71,7 @@ static class LS {
   }
 
   static async void Work() {
-    while (true) {
+    while (http.IsListening) {
       try {
         var context = await http.GetContextAsync();
         // Each request is handled on its own task so a slow download does not stall accepting the
@@ -85,7 +87,8 @@ static class LS {
     var response = used.Response;
     var save = response.OutputStream;
     try {
-      var file = Next(used.Request.Url.LocalPath);
+      // The URL name, when there is one, is not part of the file's path.
+      var file = Next(used.Request.Url.LocalPath.Substring(IsZero(name) ? 0 : name.Length + 1));
       if (IsZero(file)) {
         if (!File.Exists(file = Path.Combine(path, "index.html"))) {
           file = Path.Combine(path, "index.htm");
