@@ -39,7 +39,7 @@ public class ViewSourceTests
     {
         using (var first = new Started("ViewSource.exe", Path.GetTempPath()))
         {
-            for (var waited = 0; FindWindow(null, "View Source in IE") == IntPtr.Zero && waited < 30000; waited += 100)
+            for (var waited = 0; FindWindow(null, ViewSource::TheApp.Caption) == IntPtr.Zero && waited < 30000; waited += 100)
                 Thread.Sleep(100);
             using (var second = new Started("ViewSource.exe", Path.GetTempPath()))
                 Assert.True(second.Process.WaitForExit(10000));
