@@ -118,5 +118,8 @@ public class ViewSourceTests
         control.Dispose();
         Assert.Null(control.BackgroundImage);
         Assert.Throws<ArgumentException>(() => image.Width);
+        // A disposed control is let go of, so redrawing all of them draws none on it.
+        ControlBackgrService.ResetAllControls();
+        Assert.Null(control.BackgroundImage);
     }
 }

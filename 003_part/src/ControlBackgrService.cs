@@ -155,8 +155,9 @@ class ControlBackgrService : ControlService
 
     private void Control_Disposed(Object sender, EventArgs ea)
     {
-        // Frees the bitmap with the control.
+        // Frees the bitmap with the control, and lets go of the control.
         Common.ResetBackground((Control)sender);
+        list.Remove(sender);
     }
 
     private void Control_SizeChanged(Object sender, EventArgs ea)

@@ -24,6 +24,7 @@ class TheApp
     [DllImport("User32.dll", EntryPoint = "ShowWindow")]
     private static extern void ShowWindow(IntPtr hWnd, int cmdShow);
 
+    [STAThread]
     public static void Main()
     {
         // The caption doubles as the single-instance check: a window already titled this way
@@ -32,8 +33,8 @@ class TheApp
         if (wnd != IntPtr.Zero)
         {
             SetForegroundWindow(wnd);
-            // 5 is the SW_SHOW command.
-            ShowWindow(wnd, 5);
+            // 9 is the SW_RESTORE command, which also un-minimizes the window.
+            ShowWindow(wnd, 9);
         }
         else
         {
