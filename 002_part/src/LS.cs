@@ -23,7 +23,8 @@ static class LS {
       if (started) {
         http.Stop();
       }
-    } catch {
+    } catch (Exception e) {
+      Info(e.Message);
     }
   }
   static bool Open(string port, string name, string path, out string done) {
@@ -98,14 +99,14 @@ static class LS {
       }
       if (IsInside(path, file) && File.Exists(file)) {
         response.StatusCode = 200;
-        var read = File.OpenRead(file);
-        if (Path.GetExtension(file).StartsWith(".htm")) {
-          // Skips a UTF-8 byte-order mark so served pages start at their first real character; if
-          // the head differs, the stream is rewound to the start.
-          From(read, System.Text.Encoding.UTF8.GetPreamble());
+        using (var read = File.OpenRead(file)) {
+          if (Path.GetExtension(file).StartsWith(".htm")) {
+            // Skips a UTF-8 byte-order mark so served pages start at their first real character; if
+            // the head differs, the stream is rewound to the start.
+            From(read, System.Text.Encoding.UTF8.GetPreamble());
+          }
+          await read.CopyToAsync(save);
         }
-        await read.CopyToAsync(save);
-        read.Close();
       } else {
         response.StatusCode = 404;
         Info($"Not found: {file}");
