@@ -14,10 +14,10 @@ static class LS {
   [STAThread]
   static void Main(string[] args) {
     try {
-      var started = Open(From(args, 0, "8000"), From(args, 1, ""), From(args, 2, Directory.GetCurrentDirectory()), out var done);
-      Info(done);
+      var started = Open(Argument(args, 0, "8000"), Argument(args, 1, ""), Argument(args, 2, Directory.GetCurrentDirectory()), out var report);
+      Info(report);
       if (started) {
-        Work();
+        Accept();
       }
       Console.ReadLine();
       if (started) {
@@ -27,7 +27,7 @@ static class LS {
       Info(e.Message);
     }
   }
-  static bool Open(string port, string name, string path, out string done) {
+  static bool Open(string port, string name, string path, out string report) {
     var started = false;
     var message = "Press Enter to Exit";
     // A non-numeric first argument is taken as a folder if one exists, otherwise as the URL name,
@@ -47,50 +47,49 @@ static class LS {
       name = default;
     }
     var prefix = $"http://localhost:{port}/";
-    if (!IsZero(name)) {
+    if (!IsBlank(name)) {
       prefix = $"{prefix}{name}/";
     }
     LS.path = path;
     LS.name = name;
-    Console.Title = Next(Next(prefix, Path.GetFileName(path)," > "), Path.GetDirectoryName(path)," > ");
+    Console.Title = Append(Append(prefix, Path.GetFileName(path)," > "), Path.GetDirectoryName(path)," > ");
     Clipboard.SetText(prefix);
     if (!HttpListener.IsSupported || !Directory.Exists(path)) {
       message = $"Can not ... {message}";
     } else {
       try {
-        var listener = new HttpListener();
-        http = listener;
-        listener.Prefixes.Add(prefix);
-        listener.Start();
+        http = new HttpListener();
+        http.Prefixes.Add(prefix);
+        http.Start();
         started = true;
       } catch (Exception e) {
-        message = Next(message, e.Message);
+        message = Append(message, e.Message);
       }
     }
-    done = Next(Next(path, prefix), message);
+    report = Append(Append(path, prefix), message);
     return started;
   }
 
-  static async void Work() {
+  static async void Accept() {
     while (http.IsListening) {
       try {
         var context = await http.GetContextAsync();
         // Each request is handled on its own task so a slow download does not stall accepting the
         // next one.
-        _ = Task.Run(() => Make(context));
+        _ = Task.Run(() => Respond(context));
       } catch (Exception e) {
         Info(e.Message);
       }
     }
   }
 
-  static async void Make(HttpListenerContext used) {
-    var response = used.Response;
-    var save = response.OutputStream;
+  static async void Respond(HttpListenerContext context) {
+    var response = context.Response;
+    var output = response.OutputStream;
     try {
       // The URL name, when there is one, is not part of the file's path.
-      var file = Next(used.Request.Url.LocalPath.Substring(IsZero(name) ? 0 : name.Length + 1));
-      if (IsZero(file)) {
+      var file = DropLeadingSlash(context.Request.Url.LocalPath.Substring(IsBlank(name) ? 0 : name.Length + 1));
+      if (IsBlank(file)) {
         if (!File.Exists(file = Path.Combine(path, "index.html"))) {
           file = Path.Combine(path, "index.htm");
         }
@@ -103,9 +102,9 @@ static class LS {
           if (Path.GetExtension(file).StartsWith(".htm")) {
             // Skips a UTF-8 byte-order mark so served pages start at their first real character; if
             // the head differs, the stream is rewound to the start.
-            From(read, System.Text.Encoding.UTF8.GetPreamble());
+            SkipPreamble(read, System.Text.Encoding.UTF8.GetPreamble());
           }
-          await read.CopyToAsync(save);
+          await read.CopyToAsync(output);
         }
       } else {
         response.StatusCode = 404;
@@ -115,10 +114,10 @@ static class LS {
       Info($"Error: {e.Message}");
     }
     // Closing the output stream ends the response, so it runs even after an error or a 404.
-    save.Close();
+    output.Close();
   }
 
-  static bool IsZero(string text) => string.IsNullOrWhiteSpace(text);
+  static bool IsBlank(string text) => string.IsNullOrWhiteSpace(text);
   static bool IsInside(string folder, string file) {
     var root = Path.GetFullPath(folder);
     if (!root.EndsWith(Path.DirectorySeparatorChar.ToString())) {
@@ -132,8 +131,8 @@ static class LS {
   /// Drops the leading slash of a URL path, so "/a.txt" becomes "a.txt" and "/" becomes empty,
   /// which selects the index page.
   /// </summary>
-  static string Next(string text) => IsZero(text) ? text : text.Substring(1);
-  static bool From(Stream stream, byte[] preamble) {
+  static string DropLeadingSlash(string text) => IsBlank(text) ? text : text.Substring(1);
+  static bool SkipPreamble(Stream stream, byte[] preamble) {
     var length = preamble.Length;
     // A file no longer than the marker is left untouched and not read, so a file holding only the
     // marker is still sent whole.
@@ -150,7 +149,7 @@ static class LS {
     }
     return true;
   }
-  static string From(string[] args, int index, string fallback) => IfZero(index < args.Length ? args[index] : default, fallback);
-  static string Next(string head, string tail, string separator = "\n") => IsZero(tail) ? head : $"{head}{separator}{tail}";
-  static string IfZero(string text, string fallback) => IsZero(text) ? fallback : text;
+  static string Argument(string[] args, int index, string fallback) => IfBlank(index < args.Length ? args[index] : default, fallback);
+  static string Append(string head, string tail, string separator = "\n") => IsBlank(tail) ? head : $"{head}{separator}{tail}";
+  static string IfBlank(string text, string fallback) => IsBlank(text) ? fallback : text;
 }
