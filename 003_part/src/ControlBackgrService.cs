@@ -114,33 +114,33 @@ class ControlBackgrService : ControlService
         if (width != 0 && height != 0)
         {
             Brush brush = null;
-            Bitmap bmpi = null;
-            Graphics gfxi = null;
+            Bitmap bitmap = null;
+            Graphics graphics = null;
             try
             {
-                bmpi = new Bitmap(width, height);
-                Graphics grph = gfxi = Graphics.FromImage(bmpi);
+                bitmap = new Bitmap(width, height);
+                graphics = Graphics.FromImage(bitmap);
                 try
                 {
-                    Color color01 = BackGradient ? color2 : color1;
-                    Color color02 = BackGradient ? color1 : color2;
-                    using (brush = new LinearGradientBrush(rect, color01, color02, GradientMode))
-                        gfxi.FillRectangle(brush, rect);
+                    Color startColor = BackGradient ? color2 : color1;
+                    Color endColor = BackGradient ? color1 : color2;
+                    using (brush = new LinearGradientBrush(rect, startColor, endColor, GradientMode))
+                        graphics.FillRectangle(brush, rect);
                     // The bitmap now belongs to the control and is disposed when replaced.
-                    Common.AssignBackground(control, bmpi);
+                    Common.AssignBackground(control, bitmap);
                 }
                 finally
                 {
-                    if (grph != null) grph.Dispose();
+                    if (graphics != null) graphics.Dispose();
                 }
             }
             catch
             {
                 // On failure all partly created resources are released; the control keeps its
                 // previous background.
-                if (gfxi != null) gfxi.Dispose();
+                if (graphics != null) graphics.Dispose();
                 if (brush != null) brush.Dispose();
-                if (bmpi != null) bmpi.Dispose();
+                if (bitmap != null) bitmap.Dispose();
             }
         }
     }
