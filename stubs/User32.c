@@ -1,6 +1,6 @@
 /* Stand-in for the three functions of Windows' User32.dll that ViewSource's TheApp.Main calls,
    doing their work with Xlib on the X display that Mono's windows live on. Built by
-   003_part/ViewSource.csproj into ViewSource.exe's folder as User32.dll when not on Windows. */
+   ViewSource/ViewSource.csproj into ViewSource.exe's folder as User32.dll when not on Windows. */
 #include <string.h>
 #include <X11/Xlib.h>
 
